@@ -205,10 +205,10 @@ public class Controls : MonoBehaviour {
 
 		if (itemDifference > 0) {
 			s += "Missed item(s): " + (-itemDifference*10) + "\n";
-			score["missedItem"] = (int)score["missedItem"] - 10;
+			score["missedItem"] = (int)score["missedItem"] - itemDifference*10;
 		} else if (itemDifference < 0) {
 			s += "Too many items: " + itemDifference*10 + "\n";
-			score["extraItem"] = (int)score["extraItem"] - 10;
+			score["extraItem"] = (int)score["extraItem"] + itemDifference*10;
 		}
 
 		// Sealing needs all four flaps closed and the tape applied.
@@ -249,6 +249,7 @@ public class Controls : MonoBehaviour {
 	}
 
 	public void TapeBox() {
+		if (!box) { return; }
 		Box boxScript = box.GetComponent<Box> ();
 		// Tape and stamp need a closed box. Shipping flashes only once both are done.
 		if (!boxScript.isTaped && boxScript.isClosed) {
@@ -263,6 +264,7 @@ public class Controls : MonoBehaviour {
 	}
 
 	public void StampBox() {
+		if (!box) { return; }
 		Box boxScript = box.GetComponent<Box> ();
 		if (!boxScript.isStamped && boxScript.isClosed) {
 			boxScript.stamp.SetActive(true);
@@ -276,8 +278,9 @@ public class Controls : MonoBehaviour {
 	}
 
 	public void ShipBox() {
-		if (box) {
-			// Scoring runs before ExitBox. box stays set until its object is destroyed.
+		// box stays set until its object is destroyed, so the order, cleared on shipping, tells a
+		// box that has already shipped. Scoring runs before ExitBox.
+		if (box && orders != string.Empty) {
 			CheckOrder();
 			box.GetComponent<Box>().ExitBox();
 			ClearOrderText();

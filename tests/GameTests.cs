@@ -123,6 +123,11 @@ public class GameTests {
 		Assert.False ((bool)box);
 		Assert.Equal ("", MainScene.controls.orderText.text);
 		Assert.EndsWith ("Next flashes\nScore card:\n" + ShippedCard (), MainScene.Screen ());
+
+		Pack ();
+		MainScene.controls.ShipBox ();
+		Refused ("ship", "No package to ship");
+		Assert.Equal (2, (int)MainScene.controls.score ["packed"]);
 	}
 
 	[Fact]
@@ -179,22 +184,23 @@ public class GameTests {
 	public void CheckOrderScoresEachFault () {
 		MainScene.Load ();
 		MainScene.Click ("next");
-		List<string> order = MainScene.controls.orderItems.ConvertAll (g => g.name);
-		string wrong = new List<string> { "console", "controller", "manual", "powerCord", "avCable", "camera", "microphone" }.Find (name => !order.Contains (name));
-		MainScene.Click (wrong);
-		MainScene.Click ("wait 1");
+		int missed = MainScene.controls.orderItems.Count;
 		MainScene.Click ("ship");
-		Assert.Equal ("Wrong item(s): -10\nMissed item(s): " + -10 * (order.Count - 1) + "\nUnsealed package: -10\nNo stamp: -5\n", ShippedCard ());
+		Assert.Equal ("Missed item(s): " + -10 * missed + "\nUnsealed package: -10\nNo stamp: -5\n", ShippedCard ());
 
 		Pack ();
-		MainScene.Click (MainScene.controls.orderItems [0].name);
-		MainScene.Click ("wait 1");
+		List<string> order = MainScene.controls.orderItems.ConvertAll (g => g.name);
+		string wrong = new List<string> { "console", "controller", "manual", "powerCord", "avCable", "camera", "microphone" }.Find (name => !order.Contains (name));
+		foreach (string extra in new string[] { wrong, order [0] }) {
+			MainScene.Click (extra);
+			MainScene.Click ("wait 1");
+		}
 		CloseFlaps ();
 		MainScene.Click ("stamp");
-		int correct = 10 * MainScene.controls.orderItems.Count;
 		MainScene.Click ("ship");
-		Assert.Equal ("Correct item(s): +" + correct + "\nToo many items: -10\nUnsealed package: -10\nStamped: +5\n", ShippedCard ());
-		Assert.Equal (-10, (int)MainScene.controls.score ["missedItem"]);
+		Assert.Equal ("Correct item(s): +" + 10 * order.Count + "\nWrong item(s): -10\nToo many items: -20\nUnsealed package: -10\nStamped: +5\n", ShippedCard ());
+		Assert.Equal (-10 * missed, (int)MainScene.controls.score ["missedItem"]);
+		Assert.Equal (-20, (int)MainScene.controls.score ["extraItem"]);
 		Assert.Equal (-20, (int)MainScene.controls.score ["unsealed"]);
 	}
 
