@@ -176,17 +176,16 @@ public class Controls : MonoBehaviour {
 			}
 		}
 
-		// Every box item whose name is not in the order costs 10, duplicates included. Here miss
-		// means the item was found.
+		// Every box item whose name is not in the order costs 10, duplicates included.
 		for (int i=0; i<numCaseItems; i++) {
-			bool miss = false;
+			bool found = false;
 			for (int j=0; j<numOrderItems; j++) {
 				if (boxScript.items[i].name.Equals (orderItems[j].name)) {
-					miss = true;
+					found = true;
 					break;
 				}
 			}
-			if (!miss) {
+			if (!found) {
 				mismatch -= 10;
 			}
 		}
