@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Plays scene "Main" as example/ builds it and clicks it: one test a job of shared/JOBS.md, then
+/// Plays scene "Main" as example/ builds it and clicks it: one test a job of the game, then
 /// the scoring rules and the refusals.
 /// </summary>
 public class GameTests {
